@@ -61,7 +61,7 @@ public class GlobalErrorHandlingMiddleware {
         // The same JSON is kept in Items for code that runs later in this request.
         context.Items["ErrorMessageJson"] = errorMessageJson;
 
-        var redirectUrl = "Home/Error?messsagesJson=" + errorMessageJson;
+        var redirectUrl = "/Home/Error?messsagesJson=" + errorMessageJson;
 
         // Sets a 302 status and Location header without writing a body.
         context.Response.Redirect(redirectUrl);

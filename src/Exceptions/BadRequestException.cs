@@ -1,0 +1,6 @@
+namespace Narwhal.Ui.Core.Exceptions;
+
+public class BadRequestException : Exception {
+    public BadRequestException(string message) : base(message) {
+    }
+}
