@@ -30,7 +30,7 @@ public class GlobalErrorHandlingMiddlewareTests {
     [InlineData(typeof(NotFoundException), 404, "boom")]
     [InlineData(typeof(NotImplementedException), 501, "boom")]
     [InlineData(typeof(UnauthorizedAccessException), 401, "boom")]
-    [InlineData(typeof(KeyNotFoundException), 401, "boom")]
+    [InlineData(typeof(KeyNotFoundException), 404, "boom")]
     [InlineData(typeof(SubNotFoundException), 500, "An unexpected error occurred.")]
     [InlineData(typeof(ArgumentException), 500, "An unexpected error occurred.")]
     public async Task ApiExceptionTypeChoosesStatus(Type exceptionType, int status, string message) {

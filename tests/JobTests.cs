@@ -49,16 +49,18 @@ public class JobTests : IClassFixture<WebApplicationFactory<Program>> {
         Assert.DoesNotContain("/apps/orders.js", page);
     }
 
-    [Fact]
-    public async Task PageErrorRedirectsToErrorPageShowingItsMessage() {
+    [Theory]
+    [InlineData("/Home/Error?messsagesJson=oops", "o")]
+    [InlineData("/Home/Error/5?messsagesJson=%23", "#")]
+    public async Task PageErrorRedirectsToErrorPageShowingItsMessage(string address, string value) {
         var client = CreateClient();
 
-        var response = await client.GetAsync("/Home/Error?messsagesJson=oops");
+        var response = await client.GetAsync(address);
 
         Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
         Assert.StartsWith("/Home/Error?messsagesJson=", response.Headers.Location.OriginalString);
         var page = await client.GetStringAsync(response.Headers.Location);
-        Assert.Contains("<li>Unexpected character encountered while parsing value: o.", page);
+        Assert.Contains($"<li>Unexpected character encountered while parsing value: {value}.", page);
     }
 
     [Fact]

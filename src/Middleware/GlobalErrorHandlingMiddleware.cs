@@ -61,7 +61,7 @@ public class GlobalErrorHandlingMiddleware {
         // The same JSON is kept in Items for code that runs later in this request.
         context.Items["ErrorMessageJson"] = errorMessageJson;
 
-        var redirectUrl = "/Home/Error?messsagesJson=" + errorMessageJson;
+        var redirectUrl = "/Home/Error?messsagesJson=" + Uri.EscapeDataString(errorMessageJson);
 
         // Sets a 302 status and Location header without writing a body.
         context.Response.Redirect(redirectUrl);
@@ -90,7 +90,7 @@ public class GlobalErrorHandlingMiddleware {
             code = System.Net.HttpStatusCode.Unauthorized;
             message = exception.Message;
         } else if (exceptionType == typeof(KeyNotFoundException)) {
-            code = System.Net.HttpStatusCode.Unauthorized;
+            code = System.Net.HttpStatusCode.NotFound;
             message = exception.Message;
         } else {
             // The message of any other exception is replaced by fixed text.
@@ -103,7 +103,7 @@ public class GlobalErrorHandlingMiddleware {
             { "stackTrace", stackTrace }
         };
 
-        string result = System.Text.Json.JsonSerializer.Serialize(ResponseUtils.CreateErrorResult((Code) 403, message, data));
+        string result = System.Text.Json.JsonSerializer.Serialize(ResponseUtils.CreateErrorResult((Code) code, message, data));
 
         context.Response.ContentType = "application/json";
         // The HTTP status comes from the branch chosen above.
