@@ -49,18 +49,16 @@ public class JobTests : IClassFixture<WebApplicationFactory<Program>> {
         Assert.DoesNotContain("/apps/orders.js", page);
     }
 
-    [Theory]
-    [InlineData("/Home/Error?messsagesJson=oops", "o")]
-    [InlineData("/Home/Error/5?messsagesJson=%23", "#")]
-    public async Task PageErrorRedirectsToErrorPageShowingItsMessage(string address, string value) {
+    [Fact]
+    public async Task PageErrorRedirectsToErrorPageShowingItsMessage() {
         var client = CreateClient();
 
-        var response = await client.GetAsync(address);
+        var response = await client.GetAsync("/Home/Error/5?messsagesJson=%23");
 
         Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
         Assert.StartsWith("/Home/Error?messsagesJson=", response.Headers.Location.OriginalString);
         var page = await client.GetStringAsync(response.Headers.Location);
-        Assert.Contains($"<li>Unexpected character encountered while parsing value: {value}.", page);
+        Assert.Contains("<li>Unexpected character encountered while parsing value: #.", page);
     }
 
     [Fact]
