@@ -8,8 +8,8 @@ namespace Narwhal.Ui.Core.Helpers;
 public class ResourceRegistrar : IResourceRegistrarService {
     private readonly IHttpContextAccessor _httpContextAccessor;
 
-    public ResourceRegistrar(IHttpContextAccessor contextAccessorAccessor) {
-        _httpContextAccessor = contextAccessorAccessor;
+    public ResourceRegistrar(IHttpContextAccessor httpContextAccessor) {
+        _httpContextAccessor = httpContextAccessor;
     }
 
     public void RegisStyle(string path) {
