@@ -11,8 +11,6 @@ public class AdminPanelUrlRewriteMiddleware {
     }
 
     public async Task InvokeAsync(HttpContext context, IEnumerable<IFrontendSetting> frontendSettings) {
-        // get url path with query params
-        var urlPath = context.Request.Scheme + "://" + context.Request.Host + context.Request.Path + context.Request.QueryString;
         var path = context.Request.Path.ToString();
         var queryString = context.Request.QueryString.ToString();
         // Turns the leading "?" into "&" so the original query can follow the url parameter.

@@ -11,8 +11,6 @@ public class AdminPanelUrlRewriteMiddlewareBak {
     }
 
     public async Task InvokeAsync(HttpContext context, IEnumerable<IFrontendSetting> frontendSettings) {
-        // get url path with query params
-        var urlPath = context.Request.Scheme + "://" + context.Request.Host + context.Request.Path + context.Request.QueryString;
         var path = context.Request.Path.ToString();
         var queryString = context.Request.QueryString.ToString();
         // Turns the leading "?" into "&" so the original query can follow the url parameter, e.g.
@@ -24,10 +22,6 @@ public class AdminPanelUrlRewriteMiddlewareBak {
             await _next(context);
             return;
         }
-
-        var excludePaths = new List<string>();
-        excludePaths.Add("account");
-        excludePaths.Add("swagger");
 
         var fileExtension = Path.GetExtension(context.Request.Path.ToString());
         var notFileSupportExtensions = new List<string> { ".gif", ".png", ".js", ".css", ".woff", ".woff2", ".ttf" };
@@ -61,9 +55,7 @@ public class AdminPanelUrlRewriteMiddlewareBak {
             return;
         }
 
-        var frontends = frontendSettings;
-
-        IFrontendSetting frontend = FrontendSettingHelpers.FindFrontendSetting(path, frontends);
+        IFrontendSetting frontend = FrontendSettingHelpers.FindFrontendSetting(path, frontendSettings);
 
         if (frontend == null) {
             await _next(context);

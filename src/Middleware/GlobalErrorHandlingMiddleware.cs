@@ -53,8 +53,7 @@ public class GlobalErrorHandlingMiddleware {
             var errorMessages = aggregateException.InnerExceptions.Select(e => e.Message).ToList();
             errorViewModel.ErrorMessages = errorMessages;
         } else {
-            var errorMessage = ex.Message;
-            errorViewModel.ErrorMessages = new List<string>() { errorMessage };
+            errorViewModel.ErrorMessages = new List<string>() { ex.Message };
         }
 
         var errorMessageJson = JsonConvert.SerializeObject(errorViewModel);
